@@ -59,9 +59,40 @@ public class MainFormTests
         return found;
     }
 
+    /// <summary>
+    /// Magenta, or a purple line drawn over magenta; lines over the background stay below 150.
+    /// </summary>
     private static bool IsDot(Color c)
     {
-        return c.R == 200 && c.G == 0 && c.B == 200;
+        return c.G == 0 && c.R == c.B && c.R >= 150;
+    }
+
+    /// <summary>
+    /// Counts the groups of touching pixels, one a dot unless dots overlap.
+    /// </summary>
+    private static int Groups(List<Point> pixels)
+    {
+        var left = new HashSet<Point>(pixels);
+        int groups = 0;
+        while (left.Count > 0)
+        {
+            groups++;
+            var reached = new Stack<Point>();
+            reached.Push(left.First());
+            left.Remove(reached.Peek());
+            while (reached.Count > 0)
+            {
+                Point p = reached.Pop();
+                foreach (var next in new[] { new Point(p.X + 1, p.Y), new Point(p.X - 1, p.Y), new Point(p.X, p.Y + 1), new Point(p.X, p.Y - 1) })
+                {
+                    if (left.Remove(next))
+                    {
+                        reached.Push(next);
+                    }
+                }
+            }
+        }
+        return groups;
     }
 
     private static bool IsGreen(Color c)
@@ -83,11 +114,12 @@ public class MainFormTests
             int background = Find(picture, c => c == Color.FromArgb(64, 0, 64)).Count;
             Assert.True(background > picture.Width * picture.Height * 9 / 10);
             List<Point> dots = Find(picture, IsDot);
+            Assert.InRange(Groups(dots), 45, 55);
             foreach (var quarter in new[] { new Point(0, 0), new Point(400, 0), new Point(0, 300), new Point(400, 300) })
             {
                 Assert.Contains(dots, dot => new Rectangle(quarter, new Size(400, 300)).Contains(dot));
             }
-            Assert.NotEmpty(Find(picture, c => c.G == 0 && c.R == c.B && c.R > 64 && c.R <= 150));
+            Assert.NotEmpty(Find(picture, c => c.G == 0 && c.R == c.B && c.R > 64 && c.R < 150));
 
             Pump(200);
             Assert.NotEqual(dots, Find(Snapshot(form.Canvas), IsDot));
