@@ -147,8 +147,9 @@ public class MainFormTests
     {
         using (var form = ShowForm())
         {
-            Assert.Empty(Find(Snapshot(form.Canvas), IsGreen));
-            Point pointer = Find(Snapshot(form.Canvas), IsDot).First(dot => dot.X > 150 && dot.X < 650 && dot.Y > 150 && dot.Y < 450);
+            Bitmap picture = Snapshot(form.Canvas);
+            Assert.Empty(Find(picture, IsGreen));
+            Point pointer = Find(picture, IsDot).First(dot => dot.X > 150 && dot.X < 650 && dot.Y > 150 && dot.Y < 450);
             var move = new MouseEventArgs(MouseButtons.None, 0, pointer.X, pointer.Y, 0);
             RaisePointer(form.Canvas, "OnMouseMove", move);
             Pump(100);

@@ -2,7 +2,6 @@
  * The rules the jobs rest on, one dot at a time: the bounce at the edges, the push from the
  * pointer and the speed cap.
  */
-using System;
 using System.Drawing;
 using Xunit;
 
