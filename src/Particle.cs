@@ -1,6 +1,7 @@
 /*
  * Moves one dot per animation step. Update adds the velocity to the position and reverses a
- * velocity component when the dot reaches an edge of the given bounds. When a pointer position is
+ * velocity component when the dot reaches or lies beyond an edge of the given bounds while moving
+ * outward, so a dot left outside by smaller bounds comes back. When a pointer position is
  * given, it then pushes the dot away from it, harder the closer it is. Finally it caps the speed.
  */
 using System;
@@ -30,13 +31,13 @@ public class Particle
         Position = new PointF(Position.X + Velocity.X, Position.Y + Velocity.Y);
 
         // Check horizontal boundaries
-        if (Position.X <= bounds.Left || Position.X >= bounds.Right)
+        if ((Position.X <= bounds.Left && Velocity.X < 0) || (Position.X >= bounds.Right && Velocity.X > 0))
         {
             Velocity = new PointF(-Velocity.X, Velocity.Y);
         }
 
         // Check vertical boundaries
-        if (Position.Y <= bounds.Top || Position.Y >= bounds.Bottom)
+        if ((Position.Y <= bounds.Top && Velocity.Y < 0) || (Position.Y >= bounds.Bottom && Velocity.Y > 0))
         {
             Velocity = new PointF(Velocity.X, -Velocity.Y);
         }

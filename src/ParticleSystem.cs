@@ -4,6 +4,7 @@
  * repaint. Paint clears the panel, draws the dots, and draws fading lines between dots closer than
  * MaxDistance and from dots to the pointer. The mouse handlers set or clear _mousePosition, which
  * both Update and Paint read. Ticks, painting and mouse events all run on the UI thread.
+ * The timer is disposed with the panel.
  */
 using System;
 using System.Collections.Generic;
@@ -48,6 +49,9 @@ public class ParticleSystem
         _canvas.Paint += OnPaint;
         _canvas.MouseMove += OnMouseMove;
         _canvas.MouseLeave += OnMouseLeave;
+        // A running timer would keep ticking, and keep this system and the panel alive, once the
+        // panel is closed.
+        _canvas.Disposed += (sender, e) => _timer.Dispose();
     }
 
     private Particle CreateRandomParticle()

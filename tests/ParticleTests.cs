@@ -24,6 +24,11 @@ public class ParticleTests
         inside.Update(Bounds, null);
         Assert.Equal(new PointF(1, -1), inside.Velocity);
         Assert.Equal(new PointF(301, 299), inside.Position);
+
+        // A dot left beyond the right edge by a smaller panel, already heading back, keeps going.
+        var outside = new Particle(900, 300, -1, 0);
+        outside.Update(Bounds, null);
+        Assert.Equal(new PointF(-1, 0), outside.Velocity);
     }
 
     [Fact]
